@@ -64,12 +64,12 @@ namespace CiphersLibrary
     }
 
     public AesCipherData(CipherDataDirection cd, string s, string key)
-      : this(cd, s, key, string.Empty, string.Empty, null)
+      : this(cd, s, key, string.Empty, string.Empty, (UpdateCipher)null)
     {
     }
 
     public AesCipherData(CipherDataDirection cd, string s, string key, string iv, string salt)
-      : this(cd, s, key, iv, salt, null)
+      : this(cd, s, key, iv, salt, (UpdateCipher)null)
     {
     }
     

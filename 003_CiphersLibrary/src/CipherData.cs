@@ -1,6 +1,34 @@
 namespace CiphersLibrary
 {
     /// <summary>
+    /// Which way a cipher run goes; it decides whether the given text is plaintext or ciphertext.
+    /// </summary>
+    public enum CipherDataDirection
+    {
+        Encrypt,
+        Decrypt
+    }
+
+    /// <summary>
+    /// Where a cipher run stands, for callers that report on it.
+    /// </summary>
+    public enum CipherDataStatus
+    {
+        None,
+        Complete,
+        Error
+    }
+
+    /// <summary>
+    /// The characters that a frequency analysis counts.
+    /// </summary>
+    public enum CipherDataCharacterSet
+    {
+        Alphabet,
+        Alphanumeric
+    }
+
+    /// <summary>
     /// Base holder for one cipher run. It keeps the input, the result, the output grouping options
     /// and a status that callers fill in.
     /// </summary>
@@ -85,6 +113,21 @@ namespace CiphersLibrary
         #endregion
 
         #region "Constructors"
+        /// <summary>
+        /// For subclasses that set the fields themselves.
+        /// </summary>
+        protected CipherData()
+        {
+        }
+
+        /// <summary>
+        /// For a run that carries no text of its own, such as one on files.
+        /// </summary>
+        protected CipherData(CipherDataDirection cd, int blocks, bool pad)
+            : this(cd, null, blocks, pad)
+        {
+        }
+
         /// <summary>
         /// The direction decides whether s is stored as plaintext or ciphertext. The other text
         /// stays null until the cipher fills it, and any other direction value leaves both null.

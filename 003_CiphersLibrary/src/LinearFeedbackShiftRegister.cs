@@ -210,7 +210,7 @@ namespace CiphersLibrary
 			// odd or even number of taps.
 			m_FeedbackMaskSetBitCount = bitCount(feedback);
 			
-			if(m_FeedbackMask > m_RegisterSize)
+			if((m_FeedbackMask >> m_RegisterSize) != 0)
 				throw new System.ApplicationException("Feedback mask cannot be larger than register size ");
 
 

@@ -1,6 +1,7 @@
 namespace CiphersLibrary
 {
   using System.Threading;
+  using DisplaySolutions = CipherData.UpdateCipher;
 
   public class SimpleReflectionCipherData : CipherData
   {
