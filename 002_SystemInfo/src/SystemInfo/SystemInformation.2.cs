@@ -332,7 +332,8 @@ namespace SystemInfo
             try
             {
                 client = new WebClient();
-                reader = new StreamReader(client.OpenRead("http://checkip.dyndns.org/"));
+                // The page is read from the setting WanAddressPage where one is given.
+                reader = new StreamReader(client.OpenRead(System.Configuration.ConfigurationManager.AppSettings["WanAddressPage"] ?? "http://checkip.dyndns.org/"));
                 wanAddress = reader.ReadToEnd();
                 // 20 is the length of "current ip address: ". When the marker is missing, IndexOf
                 // returns -1 and first becomes 19, so first < 20 means not found.
