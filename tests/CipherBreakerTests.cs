@@ -24,7 +24,7 @@ public class CipherBreakerTests
         using (FormMain form = new FormMain())
         {
             form.Show();
-            Assert.StartsWith("Cipher Breaker", form.Text);
+            Assert.Equal("Cipher Breaker 3.2.0.0", form.Text);
             Find<NumericUpDown>(form, "numericBlockSize").Value = 0;
             Find<TextBox>(form, "textKey").Text = "key";
             for (int cipher = 0; cipher < 5; cipher++)

@@ -30,8 +30,9 @@ namespace Ciphers
 
         public FormMain()
         {
-            Text = ((AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute))).Title
-                + " " + Application.ProductVersion;
+            Assembly program = Assembly.GetExecutingAssembly();
+            Text = ((AssemblyTitleAttribute)Attribute.GetCustomAttribute(program, typeof(AssemblyTitleAttribute))).Title
+                + " " + program.GetName().Version;
             Width = 1000;
             Height = 600;
 
