@@ -40,7 +40,7 @@ public class SqlServerTests : IDisposable
     {
         foreach (SqlServerInformation info in new[] {
             new SqlServerInformation("Server=127.0.0.1," + port + ";User Id=sa;Password=secret;Database=master"),
-            new SqlServerInformation("master", "127.0.0.1," + port, "reader", "secret") })
+            new SqlServerInformation("master", "127.0.0.1," + port, "sa", "se;cret=1") })
         {
             Assert.Equal("SQL Server stand-in", info.DBMSName);
             Assert.Equal("SQL Server stand-in - 1.0 (TDS 7.4)\nAnswers sp_server_info and DBCC CONCURRENCYVIOLATION\r\nListening on 127.0.0.1\r", info.DBMSVersion);
@@ -50,6 +50,15 @@ public class SqlServerTests : IDisposable
             Assert.Contains("DBCC execution completed.", info.LastMessage);
             Assert.NotEmpty(info.Errors);
         }
+    }
+
+    [Fact]
+    public void ALoginWithoutTheRightsForDbccLeavesTheStatisticsNotAvailable()
+    {
+        SqlServerInformation info = new SqlServerInformation("master", "127.0.0.1," + port, "reader", "secret");
+        Assert.Equal("SQL Server stand-in", info.DBMSName);
+        Assert.False(info.SqlMSDEStatsValid);
+        Assert.Equal("MSDE Concurrency Violation statistics not available.", info.SqlMSDEConcurrencyViolationStats);
     }
 
     [Fact]

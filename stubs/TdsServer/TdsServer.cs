@@ -3,7 +3,8 @@
 // (the MS-TDS specification) as the SqlClient needs: pre-login, answering that it has no encryption,
 // so none is used; login from any user; SQL batches. It answers two batches itself: sp_server_info
 // with its own attribute rows, and DBCC CONCURRENCYVIOLATION(DISPLAY) with informational messages
-// that give its own counters. Any other batch gets an error message.
+// that give its own counters; only the login sa, the sysadmin, may run the latter. Any other batch
+// gets an error message.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,14 +54,19 @@ static class TdsServer
             {
                 byte type;
                 byte[] message;
+                string user = null;
                 while ((message = Receive(stream, out type)) != null)
                 {
                     if (type == PreLogin)
                         Send(stream, PreLoginResponse());
                     else if (type == Login7)
+                    {
+                        // The user name's offset and length in characters stand at 40 and 42.
+                        user = Encoding.Unicode.GetString(message, BitConverter.ToUInt16(message, 40), BitConverter.ToUInt16(message, 42) * 2);
                         Send(stream, LoginResponse());
+                    }
                     else if (type == SqlBatch)
-                        Send(stream, BatchResponse(message));
+                        Send(stream, BatchResponse(message, user));
                 }
             }
         }
@@ -140,7 +146,7 @@ static class TdsServer
         });
     }
 
-    private static byte[] BatchResponse(byte[] message)
+    private static byte[] BatchResponse(byte[] message, string user)
     {
         // The batch text follows the ALL_HEADERS block, whose first four bytes give its length.
         int headers = BitConverter.ToInt32(message, 0);
@@ -168,6 +174,12 @@ static class TdsServer
 
         if (Regex.IsMatch(batch, @"^DBCC\s+CONCURRENCYVIOLATION\s*\(\s*DISPLAY\s*\)$", RegexOptions.IgnoreCase))
         {
+            if (!string.Equals(user, "sa", StringComparison.OrdinalIgnoreCase))
+                return Tokens(w =>
+                {
+                    Message(w, 0xAA, 2571, 14, "User '" + user + "' does not have permission to run DBCC CONCURRENCYVIOLATION.");
+                    Done(w, DoneError, 0);
+                });
             List<string> lines = new List<string> { "Batches by open connections since " + Started.ToString("yyyy-MM-dd HH:mm:ss") };
             lock (BatchesByConnections)
                 for (int i = 0; i < BatchesByConnections.Length; i++)

@@ -83,8 +83,8 @@ namespace SystemInfo
 
 		/// <summary>
 		/// Each constructor makes three separate round trips to the server, opening and closing the
-		/// connection for each one. Any SqlException from those calls propagates out of the
-		/// constructor.
+		/// connection for each one. A SqlException from the first two propagates out of the
+		/// constructor; one from the statistics command leaves the statistics not available.
 		/// </summary>
 		public SqlServerInformation(string connectionString)
 		{
@@ -113,13 +113,13 @@ namespace SystemInfo
 			this.user = userIn;
 			this.password = passwordIn;
 
-			// Builds the connection string by plain concatenation, so a value containing ';' or
-			// '=' changes which keywords the string holds.
-			this.dbmsConnectionString = new SqlConnection("Database=" + this.database +
-					";Server=" + this.server +
-					";User Id=" + this.user +
-					";Password=" + this.password +
-					";");
+			// The builder quotes each value, so a value containing ';' or '=' stays one value.
+			SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+			builder["Database"] = this.database;
+			builder["Server"] = this.server;
+			builder["User Id"] = this.user;
+			builder["Password"] = this.password;
+			this.dbmsConnectionString = new SqlConnection(builder.ConnectionString);
 
 			this.dbmsConnectionString.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(this.OnInfoMessage);
 
@@ -229,7 +229,9 @@ namespace SystemInfo
 
 		/// <summary>
 		/// DBCC output comes back as info messages, not as a result set. The statistics are stored
-		/// by dbmsConnectionString_InfoMessage, and the returned string is always empty.
+		/// by dbmsConnectionString_InfoMessage, and the returned string is always empty. A server
+		/// that is not MSDE, or a login without the rights, fails the command, and the statistics
+		/// are then not available.
 		/// </summary>
 		private string getMSDEConcurrencyViolations()
 		{
@@ -249,9 +251,9 @@ namespace SystemInfo
 					cmd.ExecuteNonQuery();
 
 				}
-				catch(SqlException ex) 
+				catch(SqlException) 
 				{
-					throw(ex);
+					sqlMsdeStatsValid = false;
 				} 
 				finally 
 				{
