@@ -18,6 +18,9 @@ namespace Ciphers
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // An exception in a form's event handler would otherwise go to the thread-exception
+            // dialog; this sends it on to the domain handler below.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
             // The handler is attached before the main form runs, so a crash anywhere inside
             // Application.Run still writes its details.
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
