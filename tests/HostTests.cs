@@ -66,6 +66,11 @@ public class HostTests
             Assert.False(string.IsNullOrEmpty(os.Uptime));
         }
 
+        Environment.SetEnvironmentVariable("WIN32_TICK_COUNT", (31536000000L + 3 * 86400000L + 2 * 3600000L).ToString());
+        foreach (dynamic os in new object[] { new SystemInfo.OSInformation(), new global::OSInformation(), new MiteVio.SystemInformation.OSInformation() })
+            Assert.StartsWith("1 year, 3 days, 2 hours", (string)os.Uptime);
+        Environment.SetEnvironmentVariable("WIN32_TICK_COUNT", null);
+
         Environment.SetEnvironmentVariable("WIN32_OS_VERSION", null);
         Assert.Equal("Unknown Product Edition", new SystemInfo.OSInformation().ProductEdition);
         Assert.Equal("No service pack detected", new global::OSInformation().OSVersion.ServicePack);

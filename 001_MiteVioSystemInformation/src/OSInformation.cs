@@ -32,6 +32,12 @@ namespace MiteVio.SystemInformation
         [DllImport("kernel32.dll")]
         private static extern bool GetProductInfo(Int32 dwOSMajorVersion, Int32 dwOSMinorVersion, Int32 dwSpMajorVersion, Int32 dwSpMinorVersion, out Int32 dwReturnedProductType);
 
+        /// <summary>
+        /// Gets the milliseconds since the system was started.
+        /// </summary>
+        [DllImport("kernel32.dll")]
+        private static extern UInt64 GetTickCount64();
+
         #endregion
 
         #region Structs
@@ -961,14 +967,12 @@ namespace MiteVio.SystemInformation
             uint uYear;
             short sMilliseconds;
 
-            //get the uptime in ms from the system
-            ulong uTime = (ulong)(uint)Environment.TickCount;
+            //get the uptime in ms from the system, in 64 bits so that it does not wrap after 49.7 days
+            ulong uTime = GetTickCount64();
 
             //convert this ms to years, days, hours, minutes, seconds and ms and store
             //in ulong variables and in ms double
             uYear = (uint)(uTime / YEARS);
-            // After the uint cast TickCount can never reach a year, so uYear is always zero and
-            // the years text is always empty.
             ms = (double)uTime - ((uint)uYear * YEARS);
 
             uDay = (uint)(ms / DAYS);

@@ -170,6 +170,9 @@ public class OSInformation
     [DllImport("kernel32.dll")]
     static extern bool GetProductInfo(int dwOSMajorVersion, int dwOSMinorVersion, int dwSpMajorVersion, int dwSpMinorVersion, out int dwReturnedProductType);
 
+    [DllImport("kernel32.dll")]
+    static extern ulong GetTickCount64();
+
     #endregion
     #region OSVersionInformation
 
@@ -1133,7 +1136,7 @@ public class OSInformation
     private string getUptime()
     {
         string uptime;
-        // Units are milliseconds, matching Environment.TickCount; a year is taken as 365 days.
+        // Units are milliseconds, matching GetTickCount64; a year is taken as 365 days.
         const double SecondTicks = 1000, MinuteTicks = 60000, HourTicks = MinuteTicks * 60, DayTicks = HourTicks * 24, YearTicks = DayTicks * 365;
 
         string sYears = string.Empty;
@@ -1146,10 +1149,8 @@ public class OSInformation
         byte hours, minutes, seconds;
         double ticks;
 
-        // TickCount wraps to negative after about 24.9 days; casting through uint reads it as
-        // unsigned, giving up to about 49.7 days before it wraps to zero, so years is always zero
-        // here.
-        ulong tickCount = (ulong)(uint)Environment.TickCount;
+        // GetTickCount64 does not wrap after 49.7 days as the 32-bit Environment.TickCount does.
+        ulong tickCount = GetTickCount64();
 
         // Worked example: 90061000 ms gives 1 day, 1 hour, 1 minute and 1 second after the
         // successive subtractions.

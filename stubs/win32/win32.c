@@ -14,6 +14,8 @@
  *                             system stands for the drive; its figures come from statvfs.
  *   NetGetJoinInformation     WIN32_JOIN_NAME and WIN32_JOIN_STATUS (0 unknown, 1 unjoined,
  *                             2 workgroup, 3 domain; unset: the call fails).
+ *   GetTickCount64            WIN32_TICK_COUNT (milliseconds since the start; unset: the time
+ *                             since this machine booted).
  */
 #include <stddef.h>
 #include <stdint.h>
@@ -21,6 +23,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/statvfs.h>
+#include <time.h>
 
 typedef struct {
     int32_t dwOSVersionInfoSize, dwMajorVersion, dwMinorVersion, dwBuildNumber, dwPlatformId;
@@ -101,6 +104,16 @@ int NetGetJoinInformation(const void *server, char **nameBuffer, int *status)
     *nameBuffer = strdup(variable("WIN32_JOIN_NAME", ""));
     *status = atoi(joined);
     return 0;
+}
+
+uint64_t GetTickCount64(void)
+{
+    const char *ticks = getenv("WIN32_TICK_COUNT");
+    struct timespec now;
+    if (ticks != NULL)
+        return strtoull(ticks, NULL, 10);
+    clock_gettime(CLOCK_BOOTTIME, &now);
+    return (uint64_t)now.tv_sec * 1000 + now.tv_nsec / 1000000;
 }
 
 int NetApiBufferFree(void *buffer)

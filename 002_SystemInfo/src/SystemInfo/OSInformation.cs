@@ -254,6 +254,12 @@ namespace SystemInfo
         [DllImport("kernel32.dll")]
         static extern bool GetVersionEx(ref OSVERSIONINFOEX osvi);
 
+        /// <summary>
+        /// Retrieves the milliseconds since the system was started
+        /// </summary>
+        [DllImport("kernel32.dll")]
+        static extern ulong GetTickCount64();
+
         #endregion
 
         #region Local variables
@@ -937,11 +943,9 @@ namespace SystemInfo
             uint ulYears;
             byte r, s, t;
             short u;
-            // TickCount is a signed 32-bit count of milliseconds that wraps around after about
-            // 24.9 days. Casting through uint reinterprets the negative half, so the value runs up
-            // to about 49.7 days before returning to 0. This means the years branch can never be
-            // reached.
-            ulong lMsTicks = (ulong)(uint)Environment.TickCount;
+            // GetTickCount64 counts the milliseconds since the start in 64 bits, so it does not
+            // wrap after 49.7 days as the 32-bit Environment.TickCount does.
+            ulong lMsTicks = GetTickCount64();
             // Each step divides the remainder by the next unit and subtracts what was used. For
             // example, 90,061,001 ms gives 1 day, 1 hour, 1 minute, 1 second and 1 ms left over.
             ulYears = (uint)(lMsTicks / dblDays);
