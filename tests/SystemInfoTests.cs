@@ -25,12 +25,12 @@ public class SystemInfoTests
     [Fact]
     public void CpuInformationReadsEveryProcessorProperty()
     {
-        UseWmiData(Processor + "L2CacheSize=6144\nL2CacheSpeed=3000\nUpgradeMethod=4\n");
+        UseWmiData(Processor + "L2CacheSize=6144\nL2CacheSpeed=3000\nUpgradeMethod=4\n[Win32_Processor]\nDeviceID=CPU1\n");
         CPUInformation cpu = new CPUInformation();
         Assert.Equal("GenuineIntel", cpu.CPUManufacturer);
         Assert.Equal("Intel Core2 Duo CPU E8400 @ 3.00GHz", cpu.CPUName);
         Assert.Equal("x86 Family 6 Model 23", cpu.CPUDescription);
-        Assert.Equal("1", cpu.CPUQuantity);
+        Assert.Equal("2", cpu.CPUQuantity);
         Assert.Equal("~3000 MHz", cpu.CPUSpeed);
         Assert.Equal("333 MHz", cpu.BusSpeed);
         Assert.Equal("32 bits", cpu.BusWidthAddressing);
@@ -47,9 +47,10 @@ public class SystemInfoTests
     {
         foreach (var method in new[] { Tuple.Create(1, "Other"), Tuple.Create(2, "Unknown"), Tuple.Create(12, "Slot M"), Tuple.Create(13, "Unknown") })
         {
-            UseWmiData(Processor + "L2CacheSize=0\nUpgradeMethod=" + method.Item1 + "\n");
+            UseWmiData(Processor.Replace("ProcessorId=BFEBFBFF0001067A\n", "") + "L2CacheSize=0\nUpgradeMethod=" + method.Item1 + "\n");
             CPUInformation cpu = new CPUInformation();
             Assert.Equal(method.Item2, cpu.CPUUpgradeMethod);
+            Assert.Equal("", cpu.OperatingSystemCPUID);
             Assert.Equal("0 KB", cpu.L2CacheSize);
             Assert.Equal("[Unable to determine cache speed]", cpu.L2CacheSpeed);
         }

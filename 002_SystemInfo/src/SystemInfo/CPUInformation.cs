@@ -569,10 +569,8 @@ namespace SystemInfo
 
             foreach (ManagementObject managementObject in managementObjectSearch.Get())
             {
-                // This counts the properties of each returned object, not the objects themselves,
-                // and the last one overwrites the result. With only DeviceID selected, this is not
-                // the number of processors.
-                r = managementObject.Properties.Count;
+                // Each returned object is one logical processor.
+                r++;
             }
 
             managementObjectSearch.Dispose();
@@ -787,9 +785,9 @@ namespace SystemInfo
             {
                 foreach (PropertyData managementProperty in managementObject.Properties)
                 {
-                    // Unlike the other getters, there is no empty check here. A null ProcessorID
-                    // would throw when ToString is called on it.
-                    s = managementProperty.Value.ToString();
+                    // Unlike the other getters, there is no empty check here. A null ProcessorID,
+                    // which some virtual machines report, gives an empty string.
+                    s = Convert.ToString(managementProperty.Value);
                     break;
                 }
                 break;
