@@ -150,12 +150,13 @@ public class SystemInfoTests
     [Fact]
     public void SecurityCenterListsAntivirusAndFirewallProducts()
     {
-        UseWmiData("[root\\SecurityCenter\\AntivirusProduct]\ncompanyName=Example\ndisplayName=Example AV\n"
+        string products = "[root\\SecurityCenter\\AntivirusProduct]\ncompanyName=Example\ndisplayName=Example AV\n"
             + "instanceGuid={3A1D2C4B-5E6F-4A7B-8C9D-0E1F2A3B4C5D}\nonAccessScanningEnabled=True\nproductUpToDate=True\nproductHasNotifiedUser=False\nproductWantsWscNotifications=False\n"
             + "pathToSignedProductExe=av.exe\npathToEnableOnAccessUI=av.exe\nversionNumber=9.0.1\n"
             + "[ROOT\\SECURITYCENTER\\firewallproduct]\ncompanyName=Example\ndisplayName=Example FW\n"
             + "instanceGuid={7B6A5C4D-3E2F-4A1B-9C8D-7E6F5A4B3C2D}\nenabled=True\nproductHasNotifiedUser=False\nproductWantsWscNotifications=False\npathToSignedProductExe=fw.exe\npathToEnableUI=fw.exe\nversionNumber=2.1\n"
-            + "[AntivirusProduct]\ndisplayName=Not in the SecurityCenter namespace\n");
+            + "[AntivirusProduct]\ndisplayName=Not in the SecurityCenter namespace\n";
+        UseWmiData(products);
         WindowsSecurityCenterInformation center = new WindowsSecurityCenterInformation();
         var antivirus = center.AntiVirusProducts.Single();
         Assert.Equal("Example AV", antivirus.DisplayName);
@@ -166,6 +167,12 @@ public class SystemInfoTests
         var firewall = center.FirewallProducts.Single();
         Assert.Equal("Example FW", firewall.DisplayName);
         Assert.True(firewall.Enabled);
+
+        UseWmiData(products.Replace("{3A1D2C4B-5E6F-4A7B-8C9D-0E1F2A3B4C5D}", "").Replace("9.0.1", "9.0 beta").Replace("versionNumber=2.1", "versionNumber="));
+        center = new WindowsSecurityCenterInformation();
+        Assert.Equal(Guid.Empty, center.AntiVirusProducts.Single().InstanceGuid);
+        Assert.Null(center.AntiVirusProducts.Single().ProductVersion);
+        Assert.Null(center.FirewallProducts.Single().ProductVersion);
 
         UseWmiData("[Win32_OperatingSystem]\nCaption=No security center\n");
         center = new WindowsSecurityCenterInformation();

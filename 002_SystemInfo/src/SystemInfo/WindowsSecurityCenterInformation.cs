@@ -259,8 +259,8 @@ namespace SystemInfo
 		/// <returns></returns>
 		private string getPropertyValueString(PropertyData pd)
 		{
-			// A missing property or a null value both become "". The Guid and Version constructors
-			// below throw on "".
+			// A missing property or a null value both become "". The Guid and Version parsing below
+			// then gives an empty Guid and a null Version.
 			if ( pd != null && pd.Value != null )
 				return pd.Value.ToString();
 			else
@@ -303,9 +303,8 @@ namespace SystemInfo
 							{
 								string companyName = getPropertyValueString(envVar.Properties["companyName"]);
 								string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-								// An empty or malformed instanceGuid throws FormatException. That
-								// is not a ManagementException, so it escapes the constructor.
-								Guid guid = new Guid(getPropertyValueString(envVar.Properties["instanceGuid"]));
+								// An empty or malformed instanceGuid gives an empty Guid.
+								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
 								// If TryParse fails, the flag is left false, so an unreadable
 								// value reads as disabled.
 								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
@@ -313,9 +312,8 @@ namespace SystemInfo
 								bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
 								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productUpToDate"]), out tempProductUpToDate);
 								bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
-								// versionNumber must parse as a Version. An empty value throws out
-								// of the constructor.
-								Version version = new Version(getPropertyValueString(envVar.Properties["versionNumber"]));
+								// A versionNumber that is empty or not a version gives null.
+								Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
 								_antiVirus[index] = new AntivirusProduct(companyName, displayName, guid,
 									tempOnAccessScanningEnabled,
 									pathToSignedProductExe,
@@ -328,13 +326,13 @@ namespace SystemInfo
 							{
 								string companyName = getPropertyValueString(envVar.Properties["companyName"]);
 								string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-								Guid guid = new Guid(getPropertyValueString(envVar.Properties["instanceGuid"]));
+								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
 								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
 								string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToEnableOnAccessUI"]);
 								bool tempProductHasNotifiedUser = false; // For XP there is no notification property
 								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productUpToDate"]), out tempProductUpToDate);
 								bool tempProductWantsWscNotifications = false; // For XP there is no productWantsWscNotifications property (was added in Vista)
-								Version version = new Version(getPropertyValueString(envVar.Properties["versionNumber"]));
+								Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
 								_antiVirus[index] = new AntivirusProduct(companyName, displayName, guid,
 									tempOnAccessScanningEnabled,
 									pathToSignedProductExe,
@@ -366,7 +364,7 @@ namespace SystemInfo
 				{
 
 					// Same scope as the antivirus query, with the same rules for null results and
-					// failing Guid or Version parsing.
+					// unreadable Guid or Version values.
 					using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(managementScope, query))
 					using(ManagementObjectCollection objectCollection = searcher.Get())
 					{
@@ -382,12 +380,12 @@ namespace SystemInfo
 								{
 									string companyName = getPropertyValueString(envVar.Properties["companyName"]);
 									string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-									Guid guid = new Guid(getPropertyValueString(envVar.Properties["instanceGuid"]));
+									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
 									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["enabled"]), out tempEnabled);
 									string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToSignedProductExe"]);
 									bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
 									bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
-									Version version = new Version(getPropertyValueString(envVar.Properties["versionNumber"]));
+									Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
 									_filewall[index] = new FirewallProduct(companyName, displayName, guid,
 										tempEnabled,
 										pathToSignedProductExe,
@@ -400,12 +398,12 @@ namespace SystemInfo
 									// The properties in XP and Vista are named differently
 									string companyName = getPropertyValueString(envVar.Properties["companyName"]);
 									string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-									Guid guid = new Guid(getPropertyValueString(envVar.Properties["instanceGuid"]));
+									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
 									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["enabled"]), out tempEnabled);
 									string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToEnableUI"]);
 									bool tempProductHasNotifiedUser = false; // For XP there is no productHasNotifiedUser property
 									bool tempProductWantsWscNotifications = false; // For XP there is no productWantsWscNotifications property (was added in Vista)
-									Version version = new Version(getPropertyValueString(envVar.Properties["versionNumber"]));
+									Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
 									_filewall[index] = new FirewallProduct(companyName, displayName, guid,
 										tempEnabled,
 										pathToSignedProductExe,
