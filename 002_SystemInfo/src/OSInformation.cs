@@ -377,14 +377,13 @@ public class OSInformation
             if (bOsVersionInfoEx)
             {
                 // Major 0 and minor 0 means no service pack; minor 0 alone gives "Service Pack 2".
-                // A nonzero minor is appended with no separator, so major 2 and minor 1 reads
-                // "Service Pack 21".
+                // A nonzero minor follows a dot, so major 2 and minor 1 reads "Service Pack 2.1".
                 if (osVersionInfo.wServicePackMajor == 0 && osVersionInfo.wServicePackMinor ==0)
                     servicePack = "No service packs reported";
                 else if (osVersionInfo.wServicePackMinor == 0)
                     servicePack = "Service Pack " + osVersionInfo.wServicePackMajor;
                 else
-                    servicePack = "Service Pack " + osVersionInfo.wServicePackMajor + osVersionInfo.wServicePackMinor;
+                    servicePack = "Service Pack " + osVersionInfo.wServicePackMajor + "." + osVersionInfo.wServicePackMinor;
             }
 
             // Win32Windows is the 9x family and Win32NT the NT family; any other platform leaves
@@ -400,12 +399,9 @@ public class OSInformation
                                 break;
 
                             case 10:
-                                int Revision = System.Environment.OSVersion.Version.Revision;
-
-                                // An int always formats as digits, so this comparison with a
-                                // string holding a letter never matches and the second edition
-                                // name is never chosen.
-                                if (Revision.ToString() == "2222A")
+                                // Windows 98 Second Edition is build 2222 ("2222 A"); the first
+                                // edition is build 1998.
+                                if (b == 2222)
                                     operatingSystem = "Windows 98 Second Edition";
                                 else
                                     operatingSystem = "Windows 98";
@@ -471,10 +467,9 @@ public class OSInformation
                                             if (bOsVersionInfoEx)
                                             {
                                                 UInt16 i = osVersionInfo.wSuiteMask;
-                                                // 0x200 is the personal suite flag; equality means
-                                                // any extra suite bit makes the machine read as
-                                                // Professional.
-                                                if (i == 0x00000200)
+                                                // 0x200 is the personal suite flag; other suite
+                                                // bits may be set beside it.
+                                                if ((i & VER_SUITE_PERSONAL) != 0)
                                                     edition = "Home Edition";
                                                 else
                                                     edition = "Professional Edition";
@@ -495,6 +490,13 @@ public class OSInformation
                                         GetWindowsVer5ProductEditions();
                                         if (!bOsVersionInfoEx)
                                             break;
+                                        // Version 5.2 on a workstation is the 64-bit edition of XP.
+                                        if (osVersionInfo.wProductType == VER_NT_WORKSTATION)
+                                        {
+                                            operatingSystem = "Windows XP";
+                                            edition = "Professional x64 Edition";
+                                            break;
+                                        }
                                         edition = "Standard Edition";
                                         
                                         InterpretServerProductSuiteFlags(osVersionInfo);
@@ -574,7 +576,7 @@ public class OSInformation
 
         }
         /// <summary>
-        /// Walks HKLM\SOFTWARE\Microsoft\Windows NT\CurrentVersion one key at a time. A missing key
+        /// Opens HKLM\SOFTWARE\Microsoft\Windows NT\CurrentVersion by its whole path. A missing key
         /// makes OpenSubKey return null, and that null or a missing value ends in the catch, so the
         /// result is "Unknown" rather than an exception.
         /// </summary>
@@ -585,10 +587,7 @@ public class OSInformation
             try
             {
                 localMachine = Registry.LocalMachine;
-                localMachine = localMachine.OpenSubKey("SOFTWARE");
-                localMachine = localMachine.OpenSubKey("Microsoft");
-                localMachine = localMachine.OpenSubKey("Windows NT");
-                localMachine = localMachine.OpenSubKey("CurrentVersion");
+                localMachine = localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                 object oBuildLab = localMachine.GetValue("BuildLab");
                 buildLab = oBuildLab.ToString();
             }
@@ -599,8 +598,7 @@ public class OSInformation
             }
             finally
             {
-                // Only the last opened key is closed; the keys opened along the way are replaced
-                // in this variable before that.
+                // The one key opened is closed here.
                 if (localMachine != null) localMachine.Close();
             }
 
@@ -833,9 +831,10 @@ public class OSInformation
         }
 
         /// <summary>
-        /// Flags are tested in priority order and only the first match sets the edition; the
-        /// terminal server flag is appended afterwards to whatever was chosen. For example,
-        /// enterprise plus terminal gives "Enterprise Edition with Terminal Server".
+        /// Flags are tested in priority order and only the first match sets the edition; datacenter
+        /// comes before enterprise, as a Datacenter server sets both flags. The terminal server flag
+        /// is appended afterwards to whatever was chosen. For example, enterprise plus terminal
+        /// gives "Enterprise Edition with Terminal Server".
         /// </summary>
         private void InterpretServerProductSuiteFlags(OSVERSIONINFOEX osvi)
         {
@@ -843,17 +842,19 @@ public class OSInformation
                 edition = "Small Business Edition";
             else if ((osvi.wSuiteMask & VER_SUITE_SMALLBUSINESS_RESTRICTED) > 0)
                 edition = "Small Business Edition";
-            else if ((osvi.wSuiteMask & VER_SUITE_ENTERPRISE) > 0)
-                edition = "Enterprise Edition";
             else if ((osvi.wSuiteMask & VER_SUITE_DATACENTER) > 0)
                 edition = "Datacenter Edition";
+            else if ((osvi.wSuiteMask & VER_SUITE_ENTERPRISE) > 0)
+                edition = "Enterprise Edition";
             else if ((osvi.wSuiteMask & VER_SUITE_BLADE) > 0)
                 edition = "Web Edition";
             else if ((osvi.wSuiteMask & VER_SUITE_COMPUTE_SERVER) > 0)
                 edition = "Compute Cluster Edition";
             else if ((osvi.wSuiteMask & VER_SUITE_STORAGE_SERVER) > 0)
             {
-                operatingSystem = "Windows Storage Server 2003 R2";
+                // The server's own name and release are kept: "Windows Server 2003 R2" becomes
+                // "Windows Storage Server 2003 R2", "Windows Server 2008" "Windows Storage Server 2008".
+                operatingSystem = operatingSystem.Replace("Windows Server", "Windows Storage Server");
                 // The storage server product is carried in the name, so the edition is emptied;
                 // with the terminal flag it becomes " with Terminal Server" with a leading space.
                 edition = string.Empty;

@@ -479,6 +479,9 @@ namespace SystemInfo
             // a cache and only reads the log again when it is still MinValue.
             lastBootFromEventLog = getBootDateTimeFromEventLog();
             uptimeFromEventLog = getUptimeFromEventLog();
+            // Every getter that reads the snapshot has run, so its WMI resources are released.
+            Win32_OperatingSystemProperties.Dispose();
+            Win32_OperatingSystem.Dispose();
         }
 
         #endregion
@@ -492,7 +495,7 @@ namespace SystemInfo
         [Obsolete("Use OSVersionInformation")]
         private string getOS()
         {
-            // Revision and build are read here but never used in the decision below.
+            // Revision is read here but never used in the decision below.
             PlatformID pid = System.Environment.OSVersion.Platform;
             int major = System.Environment.OSVersion.Version.Major;
             int minor = System.Environment.OSVersion.Version.Minor;
@@ -518,11 +521,9 @@ namespace SystemInfo
                                 }
                                 break;
                             case 10:
-                                int i = System.Environment.OSVersion.Version.Revision;
-                                // An int formatted with ToString holds only digits and an optional
-                                // sign, so it can never equal a string containing a letter. This
-                                // branch therefore always falls through to "Windows 98".
-                                if (i.ToString() == "2222A")
+                                // Windows 98 Second Edition is build 2222 ("2222 A"); the first
+                                // edition is build 1998.
+                                if (build == 2222)
                                 {
                                     s = "Windows 98 Second Edition";
                                 }
@@ -543,9 +544,9 @@ namespace SystemInfo
                     }
                 case PlatformID.Win32NT:
                     {
-                        // Major versions 5 and 6 are recognised, plus 4. Major 5 with a minor
-                        // other than 0, 1 or 2 leaves the string empty, and every major of 7 or
-                        // above becomes "Unknown Windows Version".
+                        // Major versions 4, 5, 6 and 10 are recognised. Major 5 with a minor other
+                        // than 0, 1 or 2 leaves the string empty; any other version becomes
+                        // "Unknown Windows Version".
                         switch (major)
                         {
                             case 4: // Windows NT 4.0
@@ -566,7 +567,27 @@ namespace SystemInfo
                                 }
                                 break;
                             case 6:
-                                s = "Windows Vista or Longhorn Server";
+                                switch (minor)
+                                {
+                                    case 0:
+                                        s = "Windows Vista or Longhorn Server";
+                                        break;
+                                    case 1:
+                                        s = "Windows 7 or Server 2008 R2";
+                                        break;
+                                    case 2:
+                                        s = "Windows 8 or Server 2012";
+                                        break;
+                                    case 3:
+                                        s = "Windows 8.1 or Server 2012 R2";
+                                        break;
+                                    default:
+                                        s = "Unknown Windows Version";
+                                        break;
+                                }
+                                break;
+                            case 10:
+                                s = "Windows 10 or later";
                                 break;
                             default:
                                 s = "Unknown Windows Version";
@@ -649,22 +670,19 @@ namespace SystemInfo
 
             try
             {
-                // Each OpenSubKey result replaces the previous reference without closing it, so
-                // only the last key opened is closed in finally. A missing subkey returns null,
-                // and the next call then throws, which is caught below.
+                // The key is opened by its whole path, so it is the only key to close in finally.
+                // A missing key returns null, and the next call then throws, which is caught
+                // below.
                 regKeyCurrentVersion = Microsoft.Win32.Registry.LocalMachine;
-                regKeyCurrentVersion = regKeyCurrentVersion.OpenSubKey("SOFTWARE");
-                regKeyCurrentVersion = regKeyCurrentVersion.OpenSubKey("Microsoft");
-                regKeyCurrentVersion = regKeyCurrentVersion.OpenSubKey("Windows NT");
-                regKeyCurrentVersion = regKeyCurrentVersion.OpenSubKey("CurrentVersion");
+                regKeyCurrentVersion = regKeyCurrentVersion.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                 // A missing BuildLab value makes GetValue return null, and ToString then throws,
                 // which ends up as "Unknown".
                 s = regKeyCurrentVersion.GetValue("BuildLab").ToString();
             }
             catch (Exception)
             {
-                // The finally block still runs after this return and closes whichever key was
-                // opened last.
+                // The finally block still runs after this return and closes the key if it was
+                // opened.
                 return "Unknown";
             }
             finally

@@ -317,7 +317,7 @@ namespace SystemInfo
 				if (directories.Length > 0) 
 				{
 					buildStr = directories[0].Substring(numChar2Remove , directories[0].Length - numChar2Remove);
-					version = Convert.ToDouble(buildStr);
+					version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 
 					string CallaNexPath = directories[0];
 					// Keeps the folder with the highest numeric suffix. The same selection is
@@ -326,9 +326,9 @@ namespace SystemInfo
 					foreach (string dir in directories) 
 					{
 						buildStr = dir.Substring(numChar2Remove , dir.Length - numChar2Remove);
-						if ( Convert.ToDouble(buildStr) > version ) 
+						if ( Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture) > version ) 
 						{
-							version = Convert.ToDouble(buildStr);
+							version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 							CallaNexPath = dir;
 						}
 					}
@@ -382,15 +382,15 @@ namespace SystemInfo
 				if (directories.Length > 0) 
 				{
 					buildStr = directories[0].Substring(numChar2Remove , directories[0].Length - numChar2Remove);
-					version = Convert.ToDouble(buildStr);
+					version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 
 					string CallaNexPath = directories[0];
 					foreach (string dir in directories) 
 					{
 						buildStr = dir.Substring(numChar2Remove , dir.Length - numChar2Remove);
-						if ( Convert.ToDouble(buildStr) > version ) 
+						if ( Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture) > version ) 
 						{
-							version = Convert.ToDouble(buildStr);
+							version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 							CallaNexPath = dir;
 						}
 					}
@@ -444,15 +444,15 @@ namespace SystemInfo
 				if (directories.Length > 0) 
 				{
 					buildStr = directories[0].Substring(numChar2Remove , directories[0].Length - numChar2Remove);
-					version = Convert.ToDouble(buildStr);
+					version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 
 					string CallaNexPath = directories[0];
 					foreach (string dir in directories) 
 					{
 						buildStr = dir.Substring(numChar2Remove , dir.Length - numChar2Remove);
-						if ( Convert.ToDouble(buildStr) > version ) 
+						if ( Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture) > version ) 
 						{
-							version = Convert.ToDouble(buildStr);
+							version = Convert.ToDouble(buildStr, System.Globalization.CultureInfo.InvariantCulture);
 							CallaNexPath = dir;
 						}
 					}

@@ -196,7 +196,6 @@ namespace SystemInfo
                 networkType = "Unknown";
                 networkName = "Unknown";
             }
-            networkName = this.netJoinInfo.Name;
             computerDescription = getComputerDescription();
             hostname = getDNSHostname();
             lanIPAddress = getLANAddress();
@@ -628,7 +627,7 @@ namespace SystemInfo
 
         /// <summary>
         /// Field initializers run before every constructor body, including the one that receives
-        /// collections from its caller.
+        /// collections from its caller, which releases them unused.
         /// </summary>
         private ManagementClass diskClass = new ManagementClass("Win32_LogicalDisk");
         private ManagementClass diskDriveClass = new ManagementClass("Win32_DiskDrive");
@@ -691,6 +690,9 @@ namespace SystemInfo
             disks = Win32_LogicalDisks;
             diskDrives = Win32_DiskDrives;
             logicalDisks = Win32_LogicalDiskToPartitions;
+            diskClass.Dispose();
+            diskDriveClass.Dispose();
+            logicalDisk.Dispose();
 
             if (this.getDriveValidity(drive))
             {

@@ -67,6 +67,11 @@ namespace SystemInfo
             systemManufacturer = getManufacturer();
             systemModel = getModel();
             systemSerialNumber = getSystemSerialNumber();
+            // The getters have read the snapshots, so their WMI resources are released.
+            Win32_ComputerSystemProperties.Dispose();
+            Win32_ComputerSystemProductProperties.Dispose();
+            Win32_ComputerSystem.Dispose();
+            Win32_ComputerSystemProduct.Dispose();
         }
 
         #endregion
