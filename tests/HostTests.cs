@@ -95,10 +95,13 @@ public class HostTests
             + "[Win32_NetworkAdapter]\nDeviceID=0\nDescription=WAN Miniport\n[Win32_NetworkAdapter]\nDeviceID=1\nDescription=Gigabit NIC\n");
         Environment.SetEnvironmentVariable("WIN32_JOIN_STATUS", "2");
         Environment.SetEnvironmentVariable("WIN32_JOIN_NAME", "OFFICE");
-        Assert.Equal(NetJoinInformation.NETSETUP_JOIN_STATUS.NetSetupWorkgroupName, new NetJoinInformation().Status);
+        var library = new NetJoinInformation();
+        Assert.Equal(NetJoinInformation.NETSETUP_JOIN_STATUS.NetSetupWorkgroupName, library.Status);
         var older = new MiteVio.SystemInformation.NetJoinInformation();
         Assert.Equal(MiteVio.SystemInformation.NetJoinInformation.NETSETUP_JOIN_STATUS.NetSetupWorkgroupName, older.Status);
         Assert.Equal("OFFICE", older.Name);
+        Assert.Equal(Environment.MachineName, older.Computer);
+        Assert.Equal(Environment.MachineName, library.Computer);
 
         using (HttpListener listener = new HttpListener())
         {

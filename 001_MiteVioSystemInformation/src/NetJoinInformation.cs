@@ -54,17 +54,18 @@ namespace MiteVio.SystemInformation
 			// below leaves no buffer.
 			szName = "";
 			IntPtr pName = IntPtr.Zero;
-			// Preset to unknown; the out parameter is overwritten by the native call, and its
-			// return code is ignored, so a failed call leaves whatever it wrote.
+			// Preset to unknown; the out parameter is overwritten by the native call, and a failed
+			// call sets it back to unknown.
 			status = NETSETUP_JOIN_STATUS.NetSetupUnknownStatus;
 			// A null server name asks about the local computer. The buffer returned in pName is
 			// owned by netapi32 and must be released with NetApiBufferFree.
-			NetGetJoinInformation(null, out pName, out status);
+			if (NetGetJoinInformation(null, out pName, out status) != 0)
+				status = NETSETUP_JOIN_STATUS.NetSetupUnknownStatus;
 			try
 			{
 				// The string is copied into managed memory here, so freeing the native buffer
-				// afterwards does not affect szName.
-				szName = Marshal.PtrToStringAuto(pName);
+				// afterwards does not affect szName. With no buffer the name stays empty.
+				szName = Marshal.PtrToStringAuto(pName) ?? "";
 			}
 			finally
 			{
@@ -81,9 +82,8 @@ namespace MiteVio.SystemInformation
         {
             get
             {
-                // Returns the same field as Name, so this holds the domain or workgroup name, not
-                // the machine name.
-                return szName;
+                // The join information is asked of the local computer, so this is its name.
+                return Environment.MachineName;
             }
         }
 

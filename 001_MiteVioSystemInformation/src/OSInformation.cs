@@ -248,9 +248,9 @@ namespace MiteVio.SystemInformation
                     } //end if..else
                     else
                     {
-                        // Major and minor are concatenated with no separator, so major 2 and minor
-                        // 1 read as "Service Pack 21".
-                        servicePack = "Service Pack " + osVersionInfo.wServicePackMajor + osVersionInfo.wServicePackMinor;
+                        // Major and minor are joined by a dot, so major 2 and minor 1 read as
+                        // "Service Pack 2.1".
+                        servicePack = "Service Pack " + osVersionInfo.wServicePackMajor + "." + osVersionInfo.wServicePackMinor;
                     } //end else
                 }
 
@@ -264,10 +264,9 @@ namespace MiteVio.SystemInformation
                                 operatingSystem = "Windows 95";
                                 break;
                             case 10:
-                                // Version.Revision is an int, so its text is only ever digits and
-                                // this comparison never matches; the branch below always sets
-                                // "Windows 98".
-                                if (System.Environment.OSVersion.Version.Revision.ToString() == "2222A")
+                                // Windows 98 Second Edition is build 2222 ("2222 A"); the first
+                                // edition is build 1998.
+                                if (Win32BuildNumber == 2222)
                                 {
                                     operatingSystem = "Windows 98 Second Edition";
                                 }
@@ -349,10 +348,9 @@ namespace MiteVio.SystemInformation
                                         //result of call to the GetVersionEx method
                                         if (pversionInfo)
                                         {
-                                            // Compares the whole suite mask for equality, so a
-                                            // mask with the personal bit plus any other bit counts
-                                            // as Professional.
-                                            if (osVersionInfo.wSuiteMask == (int)VER_SUITE.VER_SUITE_PERSONAL)
+                                            // Tests the personal bit alone, as other suite bits
+                                            // may be set beside it.
+                                            if ((osVersionInfo.wSuiteMask & (int)VER_SUITE.VER_SUITE_PERSONAL) != 0)
                                             {
                                                 edition = "Home Edition";
                                             } //end second if
@@ -371,7 +369,13 @@ namespace MiteVio.SystemInformation
                                         operatingSystem = "Windows Server 2003";
                                         // call to get product edition
                                         GetWindowsVer6ProductEditions();
-                                        if (pversionInfo)
+                                        //Version 5.2 on a workstation is the 64-bit edition of XP
+                                        if (pversionInfo && osVersionInfo.wProductType == 1)
+                                        {
+                                            operatingSystem = "Windows XP";
+                                            edition = "Professional x64 Edition";
+                                        }
+                                        else if (pversionInfo)
                                         {
                                             edition = "Standard Edition";
                                             InterpretServerProductSuiteFlags(osVersionInfo);
@@ -385,11 +389,19 @@ namespace MiteVio.SystemInformation
                                 operatingSystem = "Windows Vista or Server 2007";
 
                                 GetProductInformation();
-                                // The server check depends on GetProductInformation having renamed
-                                // operatingSystem; the default name only contains "Server" in
-                                // "Server 2007", so this is true for every version 6 system unless
-                                // a Vista product type renamed it.
-                                if (pversionInfo && operatingSystem.ToUpper().Contains("SERVER"))
+                                //GetProductInformation names Vista's releases; a later minor
+                                //version is named here
+                                if (minor == 1)
+                                {
+                                    operatingSystem = "Windows 7 or Server 2008 R2";
+                                }
+                                else if (minor > 1)
+                                {
+                                    operatingSystem = "Unknown Windows Version";
+                                } //end if..else
+                                // The server check uses the product type, as a client's default
+                                // name also holds "Server"; 1 is a workstation.
+                                if (pversionInfo && osVersionInfo.wProductType != 1)
                                 {
                                     InterpretServerProductSuiteFlags(osVersionInfo);
                                 } //end if
@@ -426,14 +438,11 @@ namespace MiteVio.SystemInformation
 
                 try
                 {
-                    // Each OpenSubKey replaces myKey, so only the last key opened is closed in
-                    // finally; a missing subkey returns null and the next call throws, which is
+                    // The key is opened by its whole path, so it is the only key to close in
+                    // finally; a missing key returns null and the next call throws, which is
                     // turned into "Unknown".
                     myKey = Registry.LocalMachine;
-                    myKey = myKey.OpenSubKey("SOFTWARE");
-                    myKey = myKey.OpenSubKey("Microsoft");
-                    myKey = myKey.OpenSubKey("Windows NT");
-                    myKey = myKey.OpenSubKey("CurrentVersion");
+                    myKey = myKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                     // A missing BuildLab value makes GetValue return null and ToString throw, also
                     // producing "Unknown".
                     result = myKey.GetValue("BuildLab").ToString();
@@ -575,8 +584,8 @@ namespace MiteVio.SystemInformation
             private void InterpretServerProductSuiteFlags(OSVERSIONINFOEX osvi)
             {
                 // The checks form one chain in priority order, so only the first matching suite
-                // bit sets the edition; for example, a mask with both enterprise and datacenter
-                // bits gives "Enterprise Edition".
+                // bit sets the edition; datacenter comes before enterprise, as a Datacenter server
+                // sets both bits.
                 if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_SMALLBUSINESS) > 0)
                 {
                     edition = "Small Business Edition";
@@ -585,13 +594,13 @@ namespace MiteVio.SystemInformation
                 {
                     edition = "Small Business Edition";
                 } //end else if
-                else if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_ENTERPRISE) > 0)
-                {
-                    edition = "Enterprise Edition";
-                } //end else if
                 else if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_DATACENTER) > 0)
                 {
                     edition = "Datacenter Edition";
+                } //end else if
+                else if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_ENTERPRISE) > 0)
+                {
+                    edition = "Enterprise Edition";
                 } //end else if
                 else if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_BLADE) > 0)
                 {

@@ -29,6 +29,11 @@ namespace MiteVio.SystemInformation
             systemManufacturer = getManufacturer();
             systemModel = getModel();
             systemSerialNumber = getSystemSerialNumber();
+            // The getters have read the collections, so their WMI resources are released.
+            Win32_ComputerSystemProperties.Dispose();
+            Win32_ComputerSystemProductProperties.Dispose();
+            Win32_ComputerSystem.Dispose();
+            Win32_ComputerSystemProduct.Dispose();
 		}
 
         /// <summary>

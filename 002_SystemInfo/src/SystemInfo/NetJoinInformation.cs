@@ -36,12 +36,15 @@ namespace SystemInfo
         private static extern int NetApiBufferFree(IntPtr MemPtr);
         #endregion
         #region MEMBERS
+        /// <summary>
+        /// The join information is asked of the local computer, so this is its name.
+        /// </summary>
         public string Computer
         {
-            get { return szName; }
+            get { return Environment.MachineName; }
         }
         /// <summary>
-        /// Computer and Name both return the workgroup or domain name, not the machine name.
+        /// The workgroup or domain name.
         /// </summary>
         public string Name
         {
@@ -58,12 +61,13 @@ namespace SystemInfo
             szName = "";
             IntPtr lpNameBuffer = IntPtr.Zero;
             status = 0;
-            // A null server means the local computer. The return code is ignored, so on failure
-            // the buffer may stay zero and the status unknown.
-            NetGetJoinInformation(null, out lpNameBuffer, out status);
+            // A null server means the local computer. On failure the status is unknown, and the
+            // buffer stays zero, which leaves the name empty.
+            if (NetGetJoinInformation(null, out lpNameBuffer, out status) != 0)
+                status = NETSETUP_JOIN_STATUS.NetSetupUnknownStatus;
             try
             {
-                szName = Marshal.PtrToStringAuto(lpNameBuffer);
+                szName = Marshal.PtrToStringAuto(lpNameBuffer) ?? "";
             }
             finally
             {
