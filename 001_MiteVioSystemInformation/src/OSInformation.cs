@@ -612,7 +612,8 @@ namespace MiteVio.SystemInformation
                 } //end else if
                 else if ((osvi.wSuiteMask & (Int32)VER_SUITE.VER_SUITE_STORAGE_SERVER) > 0)
                 {
-                    operatingSystem = "Windows Storage Server 2003 R2";
+                    // The server's own name and release are kept, as in "Windows Storage Server 2003".
+                    operatingSystem = operatingSystem.Replace("Windows Server", "Windows Storage Server");
                     // Edition is set empty here, so the end of the constructor turns it into "No
                     // editions known" unless the terminal flag below appends text.
                     edition = "";
@@ -742,6 +743,9 @@ namespace MiteVio.SystemInformation
             uptime = getUptime();
             lastBootFromEventLog = getBootDateTimeFromEventLog();
             uptimeFromEventLog = getUptimeFromEventLog();
+            // Every getter that reads the collection has run, so its WMI resources are released.
+            Win32_OperatingSystemProperties.Dispose();
+            Win32_OperatingSystem.Dispose();
 		}
 
         /// <summary>

@@ -934,6 +934,9 @@ public class OSInformation
         // only searches the log again when it is MinValue.
         lastBootFromEventLog = getBootDateTimeFromEventLog();
         uptimeFromEventLog = getUptimeFromEventLog();
+        // Every getter that reads the collection has run, so its WMI resources are released.
+        Win32_OperatingSystemProperties.Dispose();
+        Win32_OperatingSystem.Dispose();
     }
    
     private DateTime getOSInstallDate()
