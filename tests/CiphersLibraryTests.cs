@@ -15,6 +15,7 @@ public class CiphersLibraryTests
         var cipher = new AffineCipher();
         var encrypted = cipher.Encrypt(new AffineCipherData(CipherDataDirection.Encrypt, "Attack at dawn!", 5, true, 3, 1));
         Assert.Equal("DIIDJ HDIMD RQ___", encrypted.Ciphertext);
+        Assert.Equal("DIIDJ HDIMD RQ___", cipher.Encrypt(new AffineCipherData(CipherDataDirection.Encrypt, "Attack at dawn!", 5, true, -23, -25)).Ciphertext);
 
         var decrypted = cipher.Decrypt(new AffineCipherData(CipherDataDirection.Decrypt, encrypted.Ciphertext, 0, false, 3, 1));
         Assert.Equal("attackatdawn", decrypted.Plaintext);
@@ -50,6 +51,7 @@ public class CiphersLibraryTests
         string ciphertext = EquidistantLetterSequence.Encrypt("Meet me!", 3);
         Assert.Equal(16, ciphertext.Length);
         Assert.Equal("meetme", EquidistantLetterSequence.Decrypt(ciphertext, 3));
+        Assert.Equal("", EquidistantLetterSequence.Encrypt("?!", 3));
     }
 
     [Fact]
@@ -145,6 +147,10 @@ public class CiphersLibraryTests
 
         var text = new LinearFeedbackShiftRegister("0110", 2, "0011", 2);
         Assert.Equal(new long[] { 0, 1, 1, 0, 1 }, Enumerable.Range(0, 5).Select(i => text.GetNextBit()));
+
+        var wide = new LinearFeedbackShiftRegister(40, 1, 1);
+        wide.GetNextBit();
+        Assert.Equal(1L << 39, wide.RegisterValue);
     }
 
     [Fact]

@@ -46,7 +46,8 @@ namespace CiphersLibrary
     private static byte[] TransformBytes(byte[] bytes, ICryptoTransform iCryptoTransform)
     {
       byte[] result = null;
-      if ((bytes != null) && (bytes.Length > 0) && (bytes.LongLength == bytes.Length))
+      // An empty input is transformed too: its ciphertext is one block of padding.
+      if ((bytes != null) && (bytes.LongLength == bytes.Length))
       {
         using (MemoryStream ms = new MemoryStream())
         {
@@ -67,7 +68,7 @@ namespace CiphersLibrary
       if (File.Exists(aesCipherData.InputFilename))
       {
         byte[] fileData = File.ReadAllBytes(aesCipherData.InputFilename);
-        if ((fileData != null) && (fileData.Length > 0) && (fileData.LongLength == fileData.Length))
+        if ((fileData != null) && (fileData.LongLength == fileData.Length))
         {
           const int bufferSize = 1 << 14;
           using (FileStream fs = File.Create(aesCipherData.OutputFilename, bufferSize, FileOptions.SequentialScan))
@@ -80,6 +81,10 @@ namespace CiphersLibrary
             }
           }
         }
+      }
+      else
+      {
+        throw new FileNotFoundException("The input file does not exist.", aesCipherData.InputFilename);
       }
     }
 
@@ -116,6 +121,13 @@ namespace CiphersLibrary
 
     private void InitializeRijndael(string keyMaterial, string ivMaterial, string saltMaterial, Encoding encoding)
     {
+      if (m_RijndaelManaged != null)
+      {
+        // The cipher and transforms of an earlier call are released before they are replaced.
+        m_RijndaelManaged.Dispose();
+        m_Decryptor.Dispose();
+        m_Encryptor.Dispose();
+      }
       m_RijndaelManaged = new RijndaelManaged();
 
       m_RijndaelManaged.BlockSize = 128; // The block size is in bits. AES must have a block size of 128 bits.

@@ -62,7 +62,9 @@ namespace CiphersLibrary
 
         /// <summary>
         /// Rebuilds the cipher alphabet for each call, so the same AffineCipher can run different
-        /// keys one after another. A result of 0 is read as 26, keeping indexes within 1..26.
+        /// keys one after another. The remainder is taken into 0..25, so a negative multiplier or
+        /// shift counts as its positive equivalent, and a result of 0 is read as 26, keeping
+        /// indexes within 1..26.
         /// Example: multiplier 3 and shift 1 give A(1) -&gt; 4 -&gt; D, and I(9) -&gt; 28 % 26 = 2
         /// -&gt; B.
         /// </summary>
@@ -71,7 +73,7 @@ namespace CiphersLibrary
             for (int i = 1; i <= System.Convert.ToInt32(ciphertextAlphabet[0]); i++)
             {
                 int c;
-                c = (multiplier * i + shift) % 26;
+                c = ((multiplier * i + shift) % 26 + 26) % 26;
                 if (c == 0)
                 {
                     c = 26;

@@ -47,15 +47,14 @@ namespace CiphersLibrary
                 }
             }
 
-            // For an empty or one-letter text, c1 - 1 is zero, but freqs is empty for empty input
-            // and a single letter has count 1, so each term's numerator is zero.
+            // For an empty or one-letter text, c1 - 1 is zero, so the index is left at 0.
             double c1 = ct.Length;
             indexOfCoincidence = 0;
             foreach (KeyValuePair<char, double> kvp in freqs)
             {
-                // Sum of n(n-1) / (N(N-1)). For example, "AAB" gives 3/3 * 2/2 for A plus 0 for B,
-                // so 1.0.
-                indexOfCoincidence += kvp.Value / c1 * ((kvp.Value - 1) / (c1 - 1));
+                // Sum of n(n-1) / (N(N-1)). For example, "AAB" gives 2/3 * 1/2 for A plus 0 for B,
+                // so 1/3.
+                indexOfCoincidence += c1 > 1 ? kvp.Value / c1 * ((kvp.Value - 1) / (c1 - 1)) : 0;
             }
 
             // A text of zero or one letter gives a period of 0 rather than an estimate.

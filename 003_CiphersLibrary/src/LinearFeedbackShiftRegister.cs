@@ -272,14 +272,14 @@ namespace CiphersLibrary
 			{
 				if((bitCount(m_RegisterValue & m_FeedbackMask) % 2)!=0)
 				{	
-					m_RegisterValue = m_RegisterValue | ( (uint) (0x1<<(m_RegisterSize-1)));
+					m_RegisterValue = m_RegisterValue | (1L<<(m_RegisterSize-1));
 				}
 			}
 			else
 			{
 				if(((bitCount(m_RegisterValue & m_FeedbackMask)) % 2) == 0)
 				{
-					m_RegisterValue = m_RegisterValue | ((uint) (0x1<<(m_RegisterSize-1)));
+					m_RegisterValue = m_RegisterValue | (1L<<(m_RegisterSize-1));
 				}
 			}
 

@@ -118,6 +118,12 @@ namespace CiphersLibrary
       int count;
       int remainder;
 
+      // an empty message gives an empty result, as nothing can be scaled up to the key
+      if (text1.Length == 0)
+      {
+        return string.Empty;
+      }
+
       // scale the user supplied text (message) if necessary
       if (text1.Length >= text2.Length)
       {

@@ -124,8 +124,7 @@ namespace Ciphers
                     SimpleXorCipherData xcd = new SimpleXorCipherData(direction, text, blocks, pad, textKey.Text);
                     return encrypt ? xor.Encrypt(xcd).Ciphertext : xor.Decrypt(xcd).Plaintext;
                 case 3:
-                    EquidistantLetterSequenceData els = new EquidistantLetterSequenceData(direction, text, blocks, pad, 0);
-                    els.Interval = (int)numericInterval.Value;
+                    EquidistantLetterSequenceData els = new EquidistantLetterSequenceData(direction, text, blocks, pad, (int)numericInterval.Value);
                     return encrypt ? EquidistantLetterSequence.Encrypt(els.Plaintext, els.Interval, els.BlockSize, els.Pad)
                         : EquidistantLetterSequence.Decrypt(els.Ciphertext, els.Interval);
                 default:

@@ -48,7 +48,8 @@ namespace CiphersLibrary.Ciphers
         return plaintext;
 
       string p = CryptographicFormating.RemoveNonAlpha(plaintext);
-      int outputLength = interval*(p.Length - 1) + 1;
+      // A plaintext with no letters gives an empty ciphertext.
+      int outputLength = Math.Max(0, interval*(p.Length - 1) + 1);
       StringBuilder sb = new StringBuilder(outputLength);
       for (int i = 0; i < outputLength; ++i)
       {

@@ -41,7 +41,7 @@ namespace CiphersLibrary.Ciphers
       }
       m_blockSize = blocks;
       m_pad = pad;
-      m_interval = interval;
+      Interval = interval;
     }
   }
 }
