@@ -363,13 +363,13 @@ public class OSInformation
             
             int minor = osVersion.Minor;
 
-            int b = osVersion.Build;
+            int buildNumber = osVersion.Build;
             
-            int r = osVersion.Revision;
+            int revision = osVersion.Revision;
             // The version string comes from Environment.OSVersion, not from the native structure,
             // so both sources must agree for the switch below to match; for example 6.1.7601.65536
             // formats as "6.1.7601.65536".
-            version = String.Format("{0}.{1}.{2}.{3}", major, minor, b, r);
+            version = String.Format("{0}.{1}.{2}.{3}", major, minor, buildNumber, revision);
 
             //get build
             build = getBuildLab();
@@ -401,7 +401,7 @@ public class OSInformation
                             case 10:
                                 // Windows 98 Second Edition is build 2222 ("2222 A"); the first
                                 // edition is build 1998.
-                                if (b == 2222)
+                                if (buildNumber == 2222)
                                     operatingSystem = "Windows 98 Second Edition";
                                 else
                                     operatingSystem = "Windows 98";
@@ -868,7 +868,7 @@ public class OSInformation
     }
     #endregion
 
-    #region ATTRIBUTES AACESSORS
+    #region ATTRIBUTES ACCESSORS
     public OSVersionInformation OSVersion
     {
         get { return osInfo; }

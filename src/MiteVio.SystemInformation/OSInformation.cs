@@ -360,7 +360,7 @@ namespace MiteVio.SystemInformation
                                             } // end else
                                         }
                                         //code to get specific flavor of XP
-                                        GetWindowsVer6ProductEditions();
+                                        GetWindowsVer5ProductEditions();
                                         break;
 
                                         //Windows Server 2003 Family
@@ -368,7 +368,7 @@ namespace MiteVio.SystemInformation
                                         //Operating system found is Server 2003
                                         operatingSystem = "Windows Server 2003";
                                         // call to get product edition
-                                        GetWindowsVer6ProductEditions();
+                                        GetWindowsVer5ProductEditions();
                                         //Version 5.2 on a workstation is the 64-bit edition of XP
                                         if (pversionInfo && osVersionInfo.wProductType == 1)
                                         {
@@ -552,7 +552,7 @@ namespace MiteVio.SystemInformation
             /// <summary>
             /// Calls the GetSystemMetrics Interop method with 87, 86 and 89 to detect Windows XP Media Center, Tablet-PC and Server 2003 R2.
             /// </summary>
-            private void GetWindowsVer6ProductEditions()
+            private void GetWindowsVer5ProductEditions()
             {
                 // Each metric is nonzero when the feature is present and zero otherwise.
                 Int32 mediaCenter = GetSystemMetrics((Int32)SYSTEM_METRICS.SM_MEDIACENTER);
@@ -911,7 +911,7 @@ namespace MiteVio.SystemInformation
 
             if (dtBootTime != DateTime.MinValue)
             {
-                StringBuilder newLine = new StringBuilder();
+                StringBuilder elapsedTime = new StringBuilder();
                 // Boot time and now are both local time, so the span assumes no clock or time zone
                 // change since boot.
                 TimeSpan span = DateTime.Now - dtBootTime;
@@ -919,42 +919,42 @@ namespace MiteVio.SystemInformation
                 // days, 1 hour, 5 minutes, 30 seconds".
                 if (span.Days > 1 || span.Days == 0)
                 {
-                    newLine.Append(span.Days + " days, ");
+                    elapsedTime.Append(span.Days + " days, ");
                 } //end if
                 else
                 {
-                    newLine.Append(span.Days + " day, ");
+                    elapsedTime.Append(span.Days + " day, ");
                 }//end else
                 if (span.Hours > 1 || span.Hours == 0)
                 {
-                    newLine.Append(span.Hours + " hours, ");
+                    elapsedTime.Append(span.Hours + " hours, ");
                 } //end if
                 else
                 {
-                    newLine.Append(span.Hours + " hour, ");
+                    elapsedTime.Append(span.Hours + " hour, ");
                 } //end else
                 if (span.Minutes > 1 || span.Minutes == 0)
                 {
-                    newLine.Append(span.Minutes + " minutes, ");
+                    elapsedTime.Append(span.Minutes + " minutes, ");
                 }//end if
                 else
                 {
-                    newLine.Append(span.Minutes + " minute, ");
+                    elapsedTime.Append(span.Minutes + " minute, ");
                 }//end else
                 if (span.Seconds > 1 || span.Seconds == 0)
                 {
-                    newLine.Append(span.Seconds + " seconds");
+                    elapsedTime.Append(span.Seconds + " seconds");
                 }//end if
                 else
                 {
-                    newLine.Append(span.Seconds + " second");
+                    elapsedTime.Append(span.Seconds + " second");
                 } //end else
 
-                if (newLine.ToString() != null)
+                if (elapsedTime.ToString() != null)
                 {
-                    result = newLine.ToString();
+                    result = elapsedTime.ToString();
                 } //end if
-                newLine = null;
+                elapsedTime = null;
             }
 
             return result;

@@ -19,7 +19,7 @@ namespace SystemInfo
         private ulong freeUserSpace;
         private ManagementObjectCollection disks;
         private ManagementObjectCollection diskDrives;
-        private ManagementObjectCollection logicalDisks;
+        private ManagementObjectCollection logicalDiskToPartitions;
         #endregion
         #region Public Properties
         public string DriveLetter { get { return driveLetter; } }
@@ -39,13 +39,13 @@ namespace SystemInfo
         /// </summary>
         private ManagementClass diskClass = new ManagementClass("Win32_LogicalDisk");
         private ManagementClass diskDriveClass = new ManagementClass("Win32_DiskDrive");
-        private ManagementClass logicalDisk = new ManagementClass("Win32_LogicalDiskToPartition");
+        private ManagementClass logicalDiskToPartitionClass = new ManagementClass("Win32_LogicalDiskToPartition");
         
         public DiskDrive()
         {
             disks = diskClass.GetInstances();
             diskDrives = diskDriveClass.GetInstances();
-            logicalDisks = logicalDisk.GetInstances();
+            logicalDiskToPartitions = logicalDiskToPartitionClass.GetInstances();
 
             driveLetter = "";
             driveLabel = "";
@@ -62,7 +62,7 @@ namespace SystemInfo
         {
             disks = diskClass.GetInstances();
             diskDrives = diskDriveClass.GetInstances();
-            logicalDisks = logicalDisk.GetInstances();
+            logicalDiskToPartitions = logicalDiskToPartitionClass.GetInstances();
 
             if (this.getDriveValidity(drive))
             {
@@ -97,10 +97,10 @@ namespace SystemInfo
         {
             disks = Win32_LogicalDisks;
             diskDrives = Win32_DiskDrives;
-            logicalDisks = Win32_LogicalDiskToPartitions;
+            logicalDiskToPartitions = Win32_LogicalDiskToPartitions;
             diskClass.Dispose();
             diskDriveClass.Dispose();
-            logicalDisk.Dispose();
+            logicalDiskToPartitionClass.Dispose();
 
             if (this.getDriveValidity(drive))
             {
@@ -205,7 +205,7 @@ namespace SystemInfo
             string diskID = "";
             string modelNumber = string.Empty;
             
-            foreach (ManagementObject item in logicalDisks)
+            foreach (ManagementObject item in logicalDiskToPartitions)
             {
                 fullTag = (string)item.GetPropertyValue("Dependent");
                 // Dependent holds a path ending in DeviceID="C:". Adding 10 skips the text

@@ -34,39 +34,39 @@ namespace SystemInfo
 
         public HardDriveInformation()
         {
-            ManagementClass lockDisk;
-            ManagementClass physicalDisk;
             ManagementClass logicalDisk;
-            ManagementObjectCollection lockDisks;
-            ManagementObjectCollection physicalDisks;
+            ManagementClass physicalDisk;
+            ManagementClass logicalDiskToPartition;
             ManagementObjectCollection logicalDisks;
+            ManagementObjectCollection physicalDisks;
+            ManagementObjectCollection logicalDiskToPartitions;
 
-            lockDisk = new ManagementClass("Win32_LogicalDisk");
-            lockDisks = lockDisk.GetInstances();
+            logicalDisk = new ManagementClass("Win32_LogicalDisk");
+            logicalDisks = logicalDisk.GetInstances();
             physicalDisk = new ManagementClass("Win32_DiskDrive");
             physicalDisks = physicalDisk.GetInstances();
-            logicalDisk = new ManagementClass("Win32_LogicalDiskToPartition");
-            logicalDisks = logicalDisk.GetInstances();
+            logicalDiskToPartition = new ManagementClass("Win32_LogicalDiskToPartition");
+            logicalDiskToPartitions = logicalDiskToPartition.GetInstances();
             diskDrivesArray = new ArrayList();
 
-            foreach (ManagementObject logicalDrive in lockDisks)
+            foreach (ManagementObject logicalDrive in logicalDisks)
             {
                 // Only logical disks whose Description is exactly "Local Fixed Disk" are listed.
                 if ((string)logicalDrive.GetPropertyValue("Description") == "Local Fixed Disk")
                 {
                     // The three collections are shared by every entry, so WMI is queried once
                     // rather than once per drive.
-                    diskDrivesArray.Add(new DiskDrive((string)logicalDrive.GetPropertyValue("Name"), lockDisks, physicalDisks, logicalDisks));
+                    diskDrivesArray.Add(new DiskDrive((string)logicalDrive.GetPropertyValue("Name"), logicalDisks, physicalDisks, logicalDiskToPartitions));
                 }
             }
             // The DiskDrive constructors read these collections only while they run. Disposing the
             // collections after the loop therefore leaves the entries already built intact.
-            lockDisk.Dispose();
-            physicalDisk.Dispose();
             logicalDisk.Dispose();
-            lockDisks.Dispose();
-            physicalDisks.Dispose();
+            physicalDisk.Dispose();
+            logicalDiskToPartition.Dispose();
             logicalDisks.Dispose();
+            physicalDisks.Dispose();
+            logicalDiskToPartitions.Dispose();
         }
 
         private bool getDiskSpaceInfo(string drive)

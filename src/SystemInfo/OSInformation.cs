@@ -246,7 +246,7 @@ namespace SystemInfo
 
         #endregion
 
-        #region Win23 API Calls
+        #region Win32 API Calls
 
         /// <summary>
         /// Retrieves information about the current operating system
@@ -944,102 +944,102 @@ namespace SystemInfo
         private string getUptime()
         {
             string uptime;
-            string sDay = "";
-            string sHour = "";
-            string sMin = "";
-            string sSec = "";
-            string sMs = "";
+            string sYears = "";
+            string sDays = "";
+            string sHours = "";
+            string sMinutes = "";
+            string sSeconds = "";
             
             double dblMS;
             // A "year" here is a fixed 365 days in milliseconds, 31,536,000,000. It is kept as a
             // double because the integer product would overflow an int.
-            double dblDays = (1000d * 60 * 60 * 24) * 365;
+            double dblYears = (1000d * 60 * 60 * 24) * 365;
             double dblHours = 1000 * 60 * 60;
             double dblMinutes = 1000 * 60;
             double dblSeconds = 1000;
             ulong ulDays;
             uint ulYears;
-            byte r, s, t;
-            short u;
+            byte hours, minutes, seconds;
+            short milliseconds;
             // GetTickCount64 counts the milliseconds since the start in 64 bits, so it does not
             // wrap after 49.7 days as the 32-bit Environment.TickCount does.
             ulong lMsTicks = GetTickCount64();
             // Each step divides the remainder by the next unit and subtracts what was used. For
             // example, 90,061,001 ms gives 1 day, 1 hour, 1 minute, 1 second and 1 ms left over.
-            ulYears = (uint)(lMsTicks / dblDays);
-            dblMS = lMsTicks - (ulYears * dblDays);
+            ulYears = (uint)(lMsTicks / dblYears);
+            dblMS = lMsTicks - (ulYears * dblYears);
 
             ulDays = (uint)(dblMS / (dblHours * 24));
             dblMS = dblMS - (ulDays * (dblHours * 24));
 
-            r = (byte)(dblMS / dblHours);
-            dblMS -= r * dblHours;
+            hours = (byte)(dblMS / dblHours);
+            dblMS -= hours * dblHours;
 
-            s = (byte)(dblMS / dblMinutes);
-            dblMS -= s * dblMinutes;
+            minutes = (byte)(dblMS / dblMinutes);
+            dblMS -= minutes * dblMinutes;
 
-            t = (byte)(dblMS / dblSeconds);
-            dblMS -= t * dblSeconds;
+            seconds = (byte)(dblMS / dblSeconds);
+            dblMS -= seconds * dblSeconds;
 
             // The leftover milliseconds are computed but never included in the result.
-            u = (short)dblMS;
+            milliseconds = (short)dblMS;
 
             if (ulYears > 0) {
                 if (ulYears > 1) {
-                    sDay = ulYears + " years, ";
+                    sYears = ulYears + " years, ";
                 } else {
-                    sDay = ulYears + " year, ";
+                    sYears = ulYears + " year, ";
 
                 }
             } else {
-                sDay = "";
+                sYears = "";
             }
             if (ulDays > 0) {
                 if (ulDays > 1) {
-                    sHour = ulDays + " days, ";
+                    sDays = ulDays + " days, ";
                 } else {
-                    sHour = ulDays + " day, ";
+                    sDays = ulDays + " day, ";
 
                 }
             } else {
                 // Days are always shown, even when zero, while years, hours, minutes and seconds
                 // are left out when they are zero. For example, 61,000 ms gives "0 days, 1 minute,
                 // 1 second".
-                sHour = "0 days, ";
+                sDays = "0 days, ";
             }
-            if (r > 0) {
-                if (r > 1) {
-                    sMin = r + " hours, ";
+            if (hours > 0) {
+                if (hours > 1) {
+                    sHours = hours + " hours, ";
                 } else {
-                    sMin = r + " hour, ";
+                    sHours = hours + " hour, ";
 
                 }
             } else {
-                sMin = "";
+                sHours = "";
             }
-            if (s > 0) {
-                if (s > 1) {
-                    sSec = s + " minutes, ";
+            if (minutes > 0) {
+                if (minutes > 1) {
+                    sMinutes = minutes + " minutes, ";
                 } else {
-                    sSec = s + " minute, ";
+                    sMinutes = minutes + " minute, ";
 
                 }
             } else {
-                sSec = "";
+                sMinutes = "";
             }
-            if (t > 0) {
-                if (t > 1) {
+            if (seconds > 0) {
+                if (seconds > 1) {
                     // The leading space, together with the trailing ", " from the minutes part,
                     // produces a double space before the seconds.
-                    sMs = " " + t + " seconds";
+                    sSeconds = " " + seconds + " seconds";
                 } else {
-                    sMs = " " + t + " second";
+                    sSeconds = " " + seconds + " second";
 
                 }
             } else {
-                sMs = "";
+                sSeconds = "";
             }
-            uptime = sDay + sHour + sMin + sSec + sMs;
+            uptime = sYears + sDays + sHours + sMinutes + sSeconds;
             return uptime;
         }
 

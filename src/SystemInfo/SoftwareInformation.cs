@@ -105,7 +105,7 @@ namespace SystemInfo
 			string msOfficeVersion = string.Empty;
 			int fileMajor = 0;
 			int fileMinor = 0;
-			int path = 0;
+			int folderNumber = 0;
 			string buildStr = "";
 			string physicalDir = "C:\\Program Files\\Microsoft Office";
 			string pattern = "OFFICE*";
@@ -126,11 +126,11 @@ namespace SystemInfo
 					buildStr = directories[0].Substring(numChar2Remove , directories[0].Length - numChar2Remove);
 					if (buildStr == "")
 					{
-						path = 0;
+						folderNumber = 0;
 					} 
 					else 
 					{
-						path = Convert.ToInt16(buildStr);
+						folderNumber = Convert.ToInt16(buildStr);
 					}
 		
 					string outlookPath = directories[0];
@@ -139,9 +139,9 @@ namespace SystemInfo
 					foreach (string dir in directories) 
 					{
 						buildStr = dir.Substring(numChar2Remove , dir.Length - numChar2Remove);
-						if ( buildStr != "" &&  Convert.ToInt16(buildStr) > path ) 
+						if ( buildStr != "" &&  Convert.ToInt16(buildStr) > folderNumber ) 
 						{
-							path = Convert.ToInt16(buildStr);
+							folderNumber = Convert.ToInt16(buildStr);
 							outlookPath = dir;
 						}
 					}
@@ -183,7 +183,7 @@ namespace SystemInfo
 			// alphabetical order.
 			string[] officeProducts = new string[10];
 			string officeProductList = string.Empty;
-			int path = 0;
+			int folderNumber = 0;
 
 			string buildStr = "";
 			string physicalDir = "C:\\Program Files\\Microsoft Office";
@@ -199,20 +199,20 @@ namespace SystemInfo
 					buildStr = directories[0].Substring(numChar2Remove , directories[0].Length - numChar2Remove);
 					if (buildStr == "")
 					{
-						path = 0;
+						folderNumber = 0;
 					}
 					else
 					{
-						path = Convert.ToInt16(buildStr);
+						folderNumber = Convert.ToInt16(buildStr);
 					}
 		
 					string officePath = directories[0];
 					foreach (string dir in directories) 
 					{
 						buildStr = dir.Substring(numChar2Remove , dir.Length - numChar2Remove);
-						if ( buildStr != "" &&  Convert.ToInt16(buildStr) > path ) 
+						if ( buildStr != "" &&  Convert.ToInt16(buildStr) > folderNumber ) 
 						{
-							path = Convert.ToInt16(buildStr);
+							folderNumber = Convert.ToInt16(buildStr);
 							officePath = dir;
 						}
 					}

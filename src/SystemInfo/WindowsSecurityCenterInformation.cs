@@ -228,7 +228,7 @@ namespace SystemInfo
 		#endregion --"Firewall Support"
 
 		private AntivirusProduct[] _antiVirus;
-		private FirewallProduct[] _filewall;
+		private FirewallProduct[] _firewall;
 
 		#region "Firewall Properties"
 		/// <summary>
@@ -236,7 +236,7 @@ namespace SystemInfo
 		/// </summary>
 		public FirewallProduct[] FirewallProducts
 		{
-			get { return _filewall; }
+			get { return _firewall; }
 		}
 		#endregion
 
@@ -294,26 +294,26 @@ namespace SystemInfo
 					{
 						_antiVirus = new AntivirusProduct[objectCollection.Count];
 						int index = 0;
-						foreach (ManagementObject envVar in objectCollection)
+						foreach (ManagementObject managementObject in objectCollection)
 						{
 							// From OS major version 6 on, the class exposes pathToSignedProductExe
 							// and the notification flags. Below 6, the path comes from
 							// pathToEnableOnAccessUI instead.
 							if (System.Environment.OSVersion.Version.Major >= 6)
 							{
-								string companyName = getPropertyValueString(envVar.Properties["companyName"]);
-								string displayName = getPropertyValueString(envVar.Properties["displayName"]);
+								string companyName = getPropertyValueString(managementObject.Properties["companyName"]);
+								string displayName = getPropertyValueString(managementObject.Properties["displayName"]);
 								// An empty or malformed instanceGuid gives an empty Guid.
-								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
+								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(managementObject.Properties["instanceGuid"]), out guid);
 								// If TryParse fails, the flag is left false, so an unreadable
 								// value reads as disabled.
-								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
-								string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToSignedProductExe"]);
-								bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
-								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productUpToDate"]), out tempProductUpToDate);
-								bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
+								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
+								string pathToSignedProductExe = getPropertyValueString(managementObject.Properties["pathToSignedProductExe"]);
+								bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
+								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productUpToDate"]), out tempProductUpToDate);
+								bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
 								// A versionNumber that is empty or not a version gives null.
-								Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
+								Version version = null; Version.TryParse(getPropertyValueString(managementObject.Properties["versionNumber"]), out version);
 								_antiVirus[index] = new AntivirusProduct(companyName, displayName, guid,
 									tempOnAccessScanningEnabled,
 									pathToSignedProductExe,
@@ -324,15 +324,15 @@ namespace SystemInfo
 							}
 							else
 							{
-								string companyName = getPropertyValueString(envVar.Properties["companyName"]);
-								string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
-								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
-								string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToEnableOnAccessUI"]);
+								string companyName = getPropertyValueString(managementObject.Properties["companyName"]);
+								string displayName = getPropertyValueString(managementObject.Properties["displayName"]);
+								Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(managementObject.Properties["instanceGuid"]), out guid);
+								bool tempOnAccessScanningEnabled = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["onAccessScanningEnabled"]), out tempOnAccessScanningEnabled);
+								string pathToSignedProductExe = getPropertyValueString(managementObject.Properties["pathToEnableOnAccessUI"]);
 								bool tempProductHasNotifiedUser = false; // For XP there is no notification property
-								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productUpToDate"]), out tempProductUpToDate);
+								bool tempProductUpToDate = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productUpToDate"]), out tempProductUpToDate);
 								bool tempProductWantsWscNotifications = false; // For XP there is no productWantsWscNotifications property (was added in Vista)
-								Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
+								Version version = null; Version.TryParse(getPropertyValueString(managementObject.Properties["versionNumber"]), out version);
 								_antiVirus[index] = new AntivirusProduct(companyName, displayName, guid,
 									tempOnAccessScanningEnabled,
 									pathToSignedProductExe,
@@ -370,23 +370,23 @@ namespace SystemInfo
 					{
 						if (objectCollection.Count > 0)
 						{
-							_filewall = new FirewallProduct[objectCollection.Count];
+							_firewall = new FirewallProduct[objectCollection.Count];
 							int index = 0;
-							foreach (ManagementObject envVar in objectCollection)
+							foreach (ManagementObject managementObject in objectCollection)
 							{
 								// Below major version 6, the path comes from pathToEnableUI, and
 								// both notification flags stay false.
 								if (System.Environment.OSVersion.Version.Major >= 6)
 								{
-									string companyName = getPropertyValueString(envVar.Properties["companyName"]);
-									string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
-									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["enabled"]), out tempEnabled);
-									string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToSignedProductExe"]);
-									bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
-									bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
-									Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
-									_filewall[index] = new FirewallProduct(companyName, displayName, guid,
+									string companyName = getPropertyValueString(managementObject.Properties["companyName"]);
+									string displayName = getPropertyValueString(managementObject.Properties["displayName"]);
+									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(managementObject.Properties["instanceGuid"]), out guid);
+									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["enabled"]), out tempEnabled);
+									string pathToSignedProductExe = getPropertyValueString(managementObject.Properties["pathToSignedProductExe"]);
+									bool tempProductHasNotifiedUser = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productHasNotifiedUser"]), out tempProductHasNotifiedUser);
+									bool tempProductWantsWscNotifications = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["productWantsWscNotifications"]), out tempProductWantsWscNotifications);
+									Version version = null; Version.TryParse(getPropertyValueString(managementObject.Properties["versionNumber"]), out version);
+									_firewall[index] = new FirewallProduct(companyName, displayName, guid,
 										tempEnabled,
 										pathToSignedProductExe,
 										tempProductHasNotifiedUser,
@@ -396,15 +396,15 @@ namespace SystemInfo
 								else
 								{
 									// The properties in XP and Vista are named differently
-									string companyName = getPropertyValueString(envVar.Properties["companyName"]);
-									string displayName = getPropertyValueString(envVar.Properties["displayName"]);
-									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(envVar.Properties["instanceGuid"]), out guid);
-									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(envVar.Properties["enabled"]), out tempEnabled);
-									string pathToSignedProductExe = getPropertyValueString(envVar.Properties["pathToEnableUI"]);
+									string companyName = getPropertyValueString(managementObject.Properties["companyName"]);
+									string displayName = getPropertyValueString(managementObject.Properties["displayName"]);
+									Guid guid = Guid.Empty; Guid.TryParse(getPropertyValueString(managementObject.Properties["instanceGuid"]), out guid);
+									bool tempEnabled = false; Boolean.TryParse(getPropertyValueString(managementObject.Properties["enabled"]), out tempEnabled);
+									string pathToSignedProductExe = getPropertyValueString(managementObject.Properties["pathToEnableUI"]);
 									bool tempProductHasNotifiedUser = false; // For XP there is no productHasNotifiedUser property
 									bool tempProductWantsWscNotifications = false; // For XP there is no productWantsWscNotifications property (was added in Vista)
-									Version version = null; Version.TryParse(getPropertyValueString(envVar.Properties["versionNumber"]), out version);
-									_filewall[index] = new FirewallProduct(companyName, displayName, guid,
+									Version version = null; Version.TryParse(getPropertyValueString(managementObject.Properties["versionNumber"]), out version);
+									_firewall[index] = new FirewallProduct(companyName, displayName, guid,
 										tempEnabled,
 										pathToSignedProductExe,
 										tempProductHasNotifiedUser,
@@ -416,14 +416,14 @@ namespace SystemInfo
 						}
 						else
 						{
-							_filewall = null;
+							_firewall = null;
 						}
 					}
 				
 				}
 				catch (ManagementException)
 				{
-					_filewall = null;
+					_firewall = null;
 				}
 			}
 			#endregion--"Firewall"
