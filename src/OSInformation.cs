@@ -466,10 +466,9 @@ public class OSInformation
                                             operatingSystem = "Windows XP";
                                             if (bOsVersionInfoEx)
                                             {
-                                                UInt16 i = osVersionInfo.wSuiteMask;
                                                 // 0x200 is the personal suite flag; other suite
                                                 // bits may be set beside it.
-                                                if ((i & VER_SUITE_PERSONAL) != 0)
+                                                if ((osVersionInfo.wSuiteMask & VER_SUITE_PERSONAL) != 0)
                                                     edition = "Home Edition";
                                                 else
                                                     edition = "Professional Edition";
@@ -588,8 +587,7 @@ public class OSInformation
             {
                 localMachine = Registry.LocalMachine;
                 localMachine = localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
-                object oBuildLab = localMachine.GetValue("BuildLab");
-                buildLab = oBuildLab.ToString();
+                buildLab = localMachine.GetValue("BuildLab").ToString();
             }
             catch (Exception)
             {
@@ -785,8 +783,8 @@ public class OSInformation
                         break;
 
                     // The unlicensed value does not fit in an int, so its constant is declared
-                    // uint and cast here to match the switch type.
-                    case (UInt32)PRODUCT_UNLICENSED: 
+                    // uint, the switch type.
+                    case PRODUCT_UNLICENSED: 
                         edition = "Unlicensed Edition";
                         break;
                     default: edition = "Unknown Edition";

@@ -37,8 +37,7 @@ namespace CiphersLibrary
           TransformFile(aesCipherData, iCryptoTransform);
           return null;
         case AesCipherData.OperationalMode.String:
-          string s = TransformString(aesCipherData, iCryptoTransform);
-          return s;
+          return TransformString(aesCipherData, iCryptoTransform);
       }
       throw new CryptographicException("Invalid operational mode.");
     }

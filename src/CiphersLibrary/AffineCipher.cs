@@ -17,7 +17,7 @@ namespace CiphersLibrary
 
             // Index 0 holds the alphabet length as a char, 26. A to Z sit at 1..26, so a letter's
             // index is its position in the alphabet.
-            pAlphabet = new char[]{(char)'\0', 'A', 'B', 'C','D','E','F','G','H','I','J','K','L','M',
+            pAlphabet = new char[]{'\0', 'A', 'B', 'C','D','E','F','G','H','I','J','K','L','M',
 											'N','O','P','Q','R','S','T','U','V','W','X','Y','Z'};
             pAlphabet[0] = (char)(pAlphabet.Length - 1);
 
@@ -91,13 +91,12 @@ namespace CiphersLibrary
             // is copied unchanged.
             foreach (char ch in s)
             {
-                int chCalc = (int)ch;
-                if (chCalc >= 65 && chCalc <= 90)
+                if (ch >= 'A' && ch <= 'Z')
                 {
                     sc.Append(ciphertextAlphabet[plaintextAlphabet.IndexOf(ch)]);
                 }
                 else
-                    sc.Append((char)chCalc);
+                    sc.Append(ch);
             }
             return sc.ToString();
         }
@@ -113,13 +112,12 @@ namespace CiphersLibrary
             s = s.ToUpper();
             foreach (char ch in s)
             {
-                int chCalc = (int)ch;
-                if (chCalc >= 65 && chCalc <= 90)
+                if (ch >= 'A' && ch <= 'Z')
                 {
                     sc.Append(plaintextAlphabet[ciphertextAlphabet.IndexOf(ch)]);
                 }
                 else
-                    sc.Append((char)chCalc);
+                    sc.Append(ch);
             }
             // Plaintext is returned in lowercase to set it apart from the uppercase ciphertext.
             return sc.ToString().ToLower();

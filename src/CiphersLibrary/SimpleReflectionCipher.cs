@@ -60,12 +60,11 @@ namespace CiphersLibrary
       s = s.ToUpper();
       foreach (char x in s)
       {
-        int i = x;
-        if (i < 'A' || i > 'Z')
-          sb.Append((char) i);
+        if (x < 'A' || x > 'Z')
+          sb.Append(x);
         else
         {
-          sb.Append(ciphertextAlphabet[plaintextAlphabet.IndexOf((char) i)]);
+          sb.Append(ciphertextAlphabet[plaintextAlphabet.IndexOf(x)]);
         }
       }
 
@@ -79,12 +78,11 @@ namespace CiphersLibrary
       s = s.ToUpper();
       foreach (char x in s)
       {
-        int i = x;
-        if (i < 'A' || i > 'Z')
-          sb.Append((char) i);
+        if (x < 'A' || x > 'Z')
+          sb.Append(x);
         else
         {
-          sb.Append(plaintextAlphabet[ciphertextAlphabet.IndexOf((char) i)]);
+          sb.Append(plaintextAlphabet[ciphertextAlphabet.IndexOf(x)]);
         }
       }
 

@@ -300,7 +300,7 @@ namespace MiteVio.SystemInformation
                                             edition = "Workstation";
                                             break;
                                         case 3:
-                                            if (osVersionInfo.wSuiteMask == 2)
+                                            if (osVersionInfo.wSuiteMask == (int)VER_SUITE.VER_SUITE_ENTERPRISE)
                                             {
                                                 edition = "Advanced Server";
                                             }
@@ -986,20 +986,20 @@ namespace MiteVio.SystemInformation
             //convert this ms to years, days, hours, minutes, seconds and ms and store
             //in ulong variables and in ms double
             uYear = (uint)(uTime / YEARS);
-            ms = (double)uTime - ((uint)uYear * YEARS);
+            ms = uTime - (uYear * YEARS);
 
             uDay = (uint)(ms / DAYS);
-            ms = (double)ms - ((uint)uDay * DAYS);
+            ms = ms - (uDay * DAYS);
 
             // The remainders are below 24, 60 and 60, so the byte casts never truncate.
             uHours = (byte)(ms / HOURS);
-            ms = ms - ((byte)uHours * HOURS);
+            ms = ms - (uHours * HOURS);
 
             uMinutes = (byte)(ms / MINUTES);
-            ms = ms - ((byte)uMinutes * MINUTES);
+            ms = ms - (uMinutes * MINUTES);
 
             uSeconds = (byte)(ms / SECONDS);
-            ms = ms - ((byte)uSeconds * SECONDS);
+            ms = ms - (uSeconds * SECONDS);
 
             sMilliseconds = (short)ms;
 

@@ -94,13 +94,9 @@ namespace SystemInfo
 
         private string getPhysicalMemoryLoad()
         {
-            string memory = string.Empty;
-
             // The total is at least 1, so this never divides by zero. With 2048 MB free of 8193
             // MB, the result is 100 - 24.997 = "75.003%".
-            memory = (100 - (((double)longPhysicalMemoryFree / (double)longPhysicalMemoryTotal) * 100)).ToString("#,#.###") + "%";
-            
-            return memory;
+            return (100 - (((double)longPhysicalMemoryFree / longPhysicalMemoryTotal) * 100)).ToString("#,#.###") + "%";
 
         }
     }

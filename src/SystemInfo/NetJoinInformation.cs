@@ -60,7 +60,7 @@ namespace SystemInfo
         {
             szName = "";
             IntPtr lpNameBuffer = IntPtr.Zero;
-            status = 0;
+            status = NETSETUP_JOIN_STATUS.NetSetupUnknownStatus;
             // A null server means the local computer. On failure the status is unknown, and the
             // buffer stays zero, which leaves the name empty.
             if (NetGetJoinInformation(null, out lpNameBuffer, out status) != 0)

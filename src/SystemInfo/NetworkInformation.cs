@@ -329,7 +329,7 @@ namespace SystemInfo
                     {
                         // Grows the buffer to the length the driver reported. The retry then
                         // passes that same length as the buffer size.
-                        outString.Capacity = (Int32)outStringLength;
+                        outString.Capacity = outStringLength;
                         if (SQL_NEED_DATA != SQLBrowseConnect(hConnection, inString, inStringLength, outString, outStringLength, out outStringLength))
                         {
                             throw (new ApplicationException("Unabled to aquire SQL Servers from ODBC driver."));

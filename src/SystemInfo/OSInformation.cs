@@ -638,8 +638,7 @@ namespace SystemInfo
         /// <returns></returns>
         private System.Version getOSVersion()
         {
-            System.Version version = System.Environment.OSVersion.Version;
-            return version;
+            return System.Environment.OSVersion.Version;
         }
         /// <summary>
         /// Get an OSVersion-formated string.
@@ -651,12 +650,9 @@ namespace SystemInfo
             int minor = System.Environment.OSVersion.Version.Minor;
             int revision = System.Environment.OSVersion.Version.Revision;
             int build = System.Environment.OSVersion.Version.Build;
-            string s = string.Empty;
             // The order is major.minor.build.revision, which matches the order of System.Version's
             // ToString. For example 6, 1, 7601, 65536 gives "6.1.7601.65536".
-            s = major + "." + minor + "." + build + "." + revision;
-
-            return s;
+            return major + "." + minor + "." + build + "." + revision;
         }
 
         /// <summary>

@@ -280,8 +280,7 @@ namespace SystemInfo
 		private void dbmsConnectionString_InfoMessage(object sender, SqlInfoMessageEventArgs e)
 		{
 			// Capture the new line
-			string msdeStatsString = e.Message.Replace("\n", "\r\n" );
-			sqlMsdeConcurrencyViolationStats = msdeStatsString;
+			sqlMsdeConcurrencyViolationStats = e.Message.Replace("\n", "\r\n" );
 			sqlMsdeStatsValid = true;
 		}
 
