@@ -74,7 +74,7 @@ namespace SystemInfo
 		}
 
 
-		private SqlConnection dbmsConnectionString = new SqlConnection();
+		private SqlConnection dbmsConnection = new SqlConnection();
 		private string database = "";
 		private string server = "";
 		private string user = "";
@@ -89,11 +89,11 @@ namespace SystemInfo
 		public SqlServerInformation(string connectionString)
 		{
 			// Initialize setup
-			this.dbmsConnectionString = new SqlConnection(connectionString);
+			this.dbmsConnection = new SqlConnection(connectionString);
 
 			// Every informational message from the server on this connection is recorded in
 			// Errors, LastMessage and LastSource.
-			this.dbmsConnectionString.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(this.OnInfoMessage);
+			this.dbmsConnection.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(this.OnInfoMessage);
 
 			// Get the Database Management System Name
 			this.dbmsName = this.getDBMSName();
@@ -119,9 +119,9 @@ namespace SystemInfo
 			builder["Server"] = this.server;
 			builder["User Id"] = this.user;
 			builder["Password"] = this.password;
-			this.dbmsConnectionString = new SqlConnection(builder.ConnectionString);
+			this.dbmsConnection = new SqlConnection(builder.ConnectionString);
 
-			this.dbmsConnectionString.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(this.OnInfoMessage);
+			this.dbmsConnection.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(this.OnInfoMessage);
 
 			// Get the Database Management System Name
 			this.dbmsName = this.getDBMSName();
@@ -140,14 +140,14 @@ namespace SystemInfo
 		/// </summary>
 		private string getDBMSName()
 		{
-			SqlCommand cmd = new SqlCommand("sp_server_info", this.dbmsConnectionString);
+			SqlCommand cmd = new SqlCommand("sp_server_info", this.dbmsConnection);
 			string dbmsName = string.Empty;
 
 			try 
 			{
 				// The connection is opened here and closed in the finally block, so it is closed
 				// again before the next query reopens it.
-				this.dbmsConnectionString.Open();
+				this.dbmsConnection.Open();
 				
 				try
 				{
@@ -166,8 +166,8 @@ namespace SystemInfo
 				} 
 				finally 
 				{
-					if(this.dbmsConnectionString != null) 
-						this.dbmsConnectionString.Close();
+					if(this.dbmsConnection != null) 
+						this.dbmsConnection.Close();
 				}
 			} 
 			catch (SqlException ex) 
@@ -185,12 +185,12 @@ namespace SystemInfo
 		/// </summary>
 		private string getDBMSVersion()
 		{
-			SqlCommand cmd = new SqlCommand("sp_server_info", this.dbmsConnectionString);
+			SqlCommand cmd = new SqlCommand("sp_server_info", this.dbmsConnection);
 			string dbmsVersion = string.Empty;
 
 			try 
 			{
-				this.dbmsConnectionString.Open();
+				this.dbmsConnection.Open();
 				
 				try
 				{
@@ -209,8 +209,8 @@ namespace SystemInfo
 				} 
 				finally 
 				{
-					if(this.dbmsConnectionString != null) 
-						this.dbmsConnectionString.Close();
+					if(this.dbmsConnection != null) 
+						this.dbmsConnection.Close();
 				}
 			} 
 			catch (SqlException ex) 
@@ -229,25 +229,25 @@ namespace SystemInfo
 
 		/// <summary>
 		/// DBCC output comes back as info messages, not as a result set. The statistics are stored
-		/// by dbmsConnectionString_InfoMessage, and the returned string is always empty. A server
+		/// by dbmsConnection_InfoMessage, and the returned string is always empty. A server
 		/// that is not MSDE, or a login without the rights, fails the command, and the statistics
 		/// are then not available.
 		/// </summary>
 		private string getMSDEConcurrencyViolations()
 		{
-			SqlCommand cmd = new SqlCommand("DBCC CONCURRENCYVIOLATION(DISPLAY)", this.dbmsConnectionString);
+			SqlCommand cmd = new SqlCommand("DBCC CONCURRENCYVIOLATION(DISPLAY)", this.dbmsConnection);
 			string returnString = "";
 			
 			try 
 			{
-				this.dbmsConnectionString.Open();
+				this.dbmsConnection.Open();
 				
 				try
 				{
 					cmd.CommandType = CommandType.Text;
 					// A handler is added on every call. Together with OnInfoMessage, each message
 					// from this command reaches both handlers.
-					this.dbmsConnectionString.InfoMessage += new SqlInfoMessageEventHandler(dbmsConnectionString_InfoMessage);
+					this.dbmsConnection.InfoMessage += new SqlInfoMessageEventHandler(dbmsConnection_InfoMessage);
 					cmd.ExecuteNonQuery();
 
 				}
@@ -259,8 +259,8 @@ namespace SystemInfo
 				{
 					if(cmd != null)
 						cmd.Dispose();
-					if(this.dbmsConnectionString != null) 
-						this.dbmsConnectionString.Close();
+					if(this.dbmsConnection != null) 
+						this.dbmsConnection.Close();
 				}
 
 			} 
@@ -277,7 +277,7 @@ namespace SystemInfo
 		/// Each message replaces the previous one, so only the last DBCC message is kept. Receiving
 		/// any message marks the statistics as valid.
 		/// </summary>
-		private void dbmsConnectionString_InfoMessage(object sender, SqlInfoMessageEventArgs e)
+		private void dbmsConnection_InfoMessage(object sender, SqlInfoMessageEventArgs e)
 		{
 			// Capture the new line
 			sqlMsdeConcurrencyViolationStats = e.Message.Replace("\n", "\r\n" );
